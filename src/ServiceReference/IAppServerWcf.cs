@@ -19,6 +19,7 @@ namespace AppServerGateway.ServiceReference {
         object AS_DataRequest(string ProviderName, object[] Data);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://kactus/IKNmHpesuWCF/AS_GetProviderNames", ReplyAction="http://kactus/IKNmHpesuWCF/AS_GetProviderNamesResponse")]
+        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(object[]))]
         object AS_GetProviderNames();
         
         [System.ServiceModel.OperationContractAttribute(Action="http://kactus/IKNmHpesuWCF/AS_GetParams", ReplyAction="http://kactus/IKNmHpesuWCF/AS_GetParamsResponse")]

@@ -1,0 +1,24 @@
+using System.ServiceModel;
+
+namespace KactusDiscovery
+{
+    /// <summary>
+    /// Opens a channel of contract T to the application server named by the two endpoint values:
+    /// valueA is the host name and valueB the port. The contract is sessionful, so the binding is
+    /// NetTcpBinding.
+    /// </summary>
+    public class ServiceWrapper<T>
+    {
+        public ServiceWrapper(string valueA, string valueB)
+        {
+            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/"));
+            KnownTypesOperationBehavior.Apply(factory.Endpoint);
+            Channel = factory.CreateChannel();
+        }
+
+        /// <summary>
+        /// The channel; it also implements IClientChannel.
+        /// </summary>
+        public T Channel { get; private set; }
+    }
+}
