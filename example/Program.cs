@@ -25,8 +25,9 @@ namespace Example
             appServerFacade.AsignaEmpresa(new object[] { "01" });
             int errorCount;
             object ownerData = "";
-            appServer.AS_ApplyUpdates("Clientes", new object[] { "Ana", "Luis" }, 0, out errorCount, ref ownerData);
-            Console.WriteLine("AS_ApplyUpdates: {0} errors", errorCount);
+            object[] delta = { "Ana", "Luis" };
+            appServer.AS_ApplyUpdates("Clientes", delta, 0, out errorCount, ref ownerData);
+            Console.WriteLine("AS_ApplyUpdates: {0} with {1} errors", Show(delta), errorCount);
             Console.WriteLine("AS_GetProviderNames: " + Show(appServer.AS_GetProviderNames()));
             int recsOut;
             object parameters = DBNull.Value;
