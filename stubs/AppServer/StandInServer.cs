@@ -55,6 +55,14 @@ namespace AppServer
             return array != null ? "{" + string.Join(", ", array.Select(Show)) + "}" : Convert.ToString(value);
         }
 
+        /// <summary>
+        /// The first input value as text, or "" when there is none.
+        /// </summary>
+        static string First(object[] pDataIN)
+        {
+            return pDataIN != null && pDataIN.Length > 0 ? Convert.ToString(pDataIN[0]) : "";
+        }
+
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
             Log("AS_ApplyUpdates", ProviderName, Delta);
@@ -118,7 +126,7 @@ namespace AppServer
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
             Log("ProgramLogin", (object)pDataIN);
-            string login = pDataIN != null && pDataIN.Length > 0 ? Convert.ToString(pDataIN[0]) : "";
+            string login = First(pDataIN);
             if (login == "")
             {
                 pDataOUT = new object[0];
@@ -173,7 +181,7 @@ namespace AppServer
         public int EjecutarSQL(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
             Log("EjecutarSQL", (object)pDataIN);
-            string statement = pDataIN != null && pDataIN.Length > 0 ? Convert.ToString(pDataIN[0]) : "";
+            string statement = First(pDataIN);
             if (statement == "")
             {
                 pDataOUT = new object[0];
