@@ -81,23 +81,17 @@ namespace AppServerGateway
             {
                 throw new COMException(エラー.Message);
             }
-            catch (CommunicationException)
+            catch (CommunicationException エラー)
             {
-                // Retries once on a new session. This call runs inside a catch block, so if it
-                // fails the exception reaches the caller unwrapped instead of as a COMException.
+                // Reconnects for the next call but does not send the delta again, because the
+                // server may already have applied it.
                 InicializaServer();
-                object result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (result == null)
-                    return DBNull.Value;
-                return result;
+                throw new COMException(エラー.GetType().FullName + Message);
             }
-            catch (TimeoutException)
+            catch (TimeoutException エラー)
             {
                 InicializaServer();
-                object result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (result == null)
-                    return DBNull.Value;
-                return result;
+                throw new COMException(エラー.GetType().FullName + Message);
             }
             catch (System.Exception エラー)
             {
@@ -548,27 +542,17 @@ namespace AppServerGateway
             {
                 throw new COMException(faultException.Message);
             }
-            catch (CommunicationException)
+            catch (CommunicationException communicationException)
             {
-                // Reconnects and runs the statement again. If the first attempt reached the server
-                // before failing, the statement may run twice.
+                // Reconnects for the next call but does not run the statement again, because the
+                // first attempt may already have reached the server.
                 InicializaServer();
-                // The input is cast again because the variable from the try block is out of scope
-                // here.
-                object[] p_data_inObj = (object[])pDataIN;
-                object[] p_data_outObj;
-                int get_valid = com.EjecutarSQL(p_data_inObj, out p_data_outObj, out pStError);
-                pDataOUT = p_data_outObj;
-                return get_valid;
+                throw new COMException(communicationException.GetType().FullName + "  " + Message);
             }
-            catch (TimeoutException)
+            catch (TimeoutException timeoutException)
             {
                 InicializaServer();
-                object[] p_data_inObj = (object[])pDataIN;
-                object[] p_data_outObj;
-                int get_valid = com.EjecutarSQL(p_data_inObj, out p_data_outObj, out pStError);
-                pDataOUT = p_data_outObj;
-                return get_valid;
+                throw new COMException(timeoutException.GetType().FullName + "  " + Message);
             }
             catch (System.Exception exception)
             {

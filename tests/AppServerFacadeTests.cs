@@ -5,6 +5,8 @@ using System.Runtime.InteropServices;
 using System.ServiceModel;
 using AppServer;
 using AppServerGateway;
+using AppServerGateway.ServiceReference;
+using KactusDiscovery;
 using Midas;
 using Xunit;
 
@@ -131,8 +133,27 @@ namespace Tests
             RestartServer();
             Assert.Equal(new object[] { "uno" }, appServer.AS_GetRecords("Pedidos", 1, out recsOut, 0, "", ref parameters, ref ownerData));
             RestartServer();
+            Assert.Throws<COMException>(() => facade.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
             Assert.Equal(0, facade.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
             Assert.Equal(new object[] { "SELECT 1", "ana", null }, dataOut);
+        }
+
+        [Fact]
+        public void Writes_AreNotSentAgain_WhenTheSessionDropsAfterTheServerRanThem()
+        {
+            int errorCount, recsOut;
+            object ownerData = "", parameters = DBNull.Value;
+            Login("ana");
+            server.Abort();
+            server = new ServiceHost(typeof(DroppingServer));
+            KnownTypesOperationBehavior.Apply(server.AddServiceEndpoint(typeof(IAppServerWcf), new NetTcpBinding(SecurityMode.None), "net.tcp://127.0.0.1:" + port + "/"));
+            server.Open();
+            facade.Set_Appserver("127.0.0.1", port.ToString());
+            Login("ana");
+            Assert.Throws<COMException>(() => appServer.AS_ApplyUpdates("Lineas", "una", 0, out errorCount, ref ownerData));
+            Assert.Equal(new object[] { "una" }, appServer.AS_GetRecords("Lineas", -1, out recsOut, 0, "", ref parameters, ref ownerData));
+            Assert.Throws<COMException>(() => facade.EjecutarSQL(new object[] { "DELETE" }, out dataOut, out error));
+            Assert.Equal(1, DroppingServer.statements);
         }
 
         [Fact]
@@ -152,6 +173,30 @@ namespace Tests
             facade.Dispose();
             COMException exception = Assert.Throws<COMException>(() => facade.BuscarFechaServidor());
             Assert.StartsWith(typeof(ObjectDisposedException).FullName, exception.Message);
+        }
+    }
+
+    /// <summary>
+    /// The stand-in, except that it drops the session after it has run a write and before it
+    /// answers, as a connection does that fails while the reply is on its way.
+    /// </summary>
+    public class DroppingServer : StandInServer, IAppServerWcf
+    {
+        public static int statements;
+
+        public new object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
+        {
+            object result = base.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+            OperationContext.Current.Channel.Abort();
+            return result;
+        }
+
+        public new int EjecutarSQL(object[] pDataIN, out object[] pDataOUT, out string pStError)
+        {
+            statements++;
+            int result = base.EjecutarSQL(pDataIN, out pDataOUT, out pStError);
+            OperationContext.Current.Channel.Abort();
+            return result;
         }
     }
 }
