@@ -6,7 +6,6 @@ using System.ServiceModel;
 using AppServer;
 using AppServerGateway;
 using AppServerGateway.ServiceReference;
-using KactusDiscovery;
 using Midas;
 using Xunit;
 
@@ -47,10 +46,10 @@ namespace Tests
             return facade.ProgramLogin(new object[] { user }, out dataOut, out error);
         }
 
-        void RestartServer()
+        void RestartServer(Type serviceType = null)
         {
             server.Abort();
-            server = StandInServer.Open("127.0.0.1", port);
+            server = StandInServer.Open("127.0.0.1", port, serviceType);
         }
 
         [Fact]
@@ -144,10 +143,7 @@ namespace Tests
             int errorCount, recsOut;
             object ownerData = "", parameters = DBNull.Value;
             Login("ana");
-            server.Abort();
-            server = new ServiceHost(typeof(DroppingServer));
-            KnownTypesOperationBehavior.Apply(server.AddServiceEndpoint(typeof(IAppServerWcf), new NetTcpBinding(SecurityMode.None), "net.tcp://127.0.0.1:" + port + "/"));
-            server.Open();
+            RestartServer(typeof(DroppingServer));
             facade.Set_Appserver("127.0.0.1", port.ToString());
             Login("ana");
             Assert.Throws<COMException>(() => appServer.AS_ApplyUpdates("Lineas", "una", 0, out errorCount, ref ownerData));

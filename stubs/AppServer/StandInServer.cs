@@ -24,11 +24,12 @@ namespace AppServer
         string company;
 
         /// <summary>
-        /// Opens the stand-in at net.tcp://host:port/ and returns its host.
+        /// Opens the stand-in, or the subclass serviceType, at net.tcp://host:port/ and returns its
+        /// host.
         /// </summary>
-        public static ServiceHost Open(string host, int port)
+        public static ServiceHost Open(string host, int port, Type serviceType = null)
         {
-            ServiceHost serviceHost = new ServiceHost(typeof(StandInServer));
+            ServiceHost serviceHost = new ServiceHost(serviceType ?? typeof(StandInServer));
             KnownTypesOperationBehavior.Apply(serviceHost.AddServiceEndpoint(typeof(IAppServerWcf), new NetTcpBinding(SecurityMode.None), "net.tcp://" + host + ":" + port + "/"));
             serviceHost.Open();
             return serviceHost;
