@@ -23,14 +23,14 @@ namespace AppServerGateway
         /// </summary>
         ServiceReference.IAppServerWcf com;
         /// <summary>
-        /// g_data_in, g_valueA and g_valueB keep the last login input and endpoint values so
+        /// g_data_in, g_host and g_port keep the last login input and endpoint values so
         /// InicializaServer can rebuild the session without the COM caller.
         /// </summary>
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
         /// <summary>
         /// Text appended to the exception type name when a dropped or timed-out connection is
         /// reported instead of retried.
@@ -50,7 +50,7 @@ namespace AppServerGateway
         {
             // The channel must be replaced before logging in, because the faulted session cannot
             // be reused.
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
         }
@@ -59,11 +59,11 @@ namespace AppServerGateway
         /// Saves the values before creating the channel so a later reconnect uses the same
         /// endpoint.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = new ServiceWrapper<ServiceReference.IAppServerWcf>(valueA, valueB).Channel;
+            g_host = host;
+            g_port = port;
+            com = new ServiceWrapper<ServiceReference.IAppServerWcf>(host, port).Channel;
         }
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)

@@ -10,7 +10,7 @@ namespace AppServerGateway
     [Guid("D86B510A-7F0B-4D30-A9AA-B8AE32B2FC12")]
     public interface IAppServerFacade
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         System.DateTime BuscarFechaServidor();

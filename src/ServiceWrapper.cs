@@ -3,15 +3,14 @@ using System.ServiceModel;
 namespace KactusDiscovery
 {
     /// <summary>
-    /// Opens a channel of contract T to the application server named by the two endpoint values:
-    /// valueA is the host name and valueB the port. The contract is sessionful, so the binding is
-    /// NetTcpBinding.
+    /// Opens a channel of contract T to the application server at net.tcp://host:port/. The
+    /// contract is sessionful, so the binding is NetTcpBinding.
     /// </summary>
     public class ServiceWrapper<T>
     {
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
-            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/"));
+            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://" + host + ":" + port + "/"));
             KnownTypesOperationBehavior.Apply(factory.Endpoint);
             Channel = factory.CreateChannel();
         }
