@@ -21,7 +21,7 @@ namespace AppServerGateway
         /// Null until Set_Appserver runs, so Set_Appserver must be called before any forwarded
         /// method.
         /// </summary>
-        ServiceReference.IAppServerWcf com;
+        ServiceReference.IAppServerWcf channel;
         /// <summary>
         /// g_data_in, g_host and g_port keep the last login input and endpoint values so
         /// InicializaServer can rebuild the session without the COM caller.
@@ -63,7 +63,7 @@ namespace AppServerGateway
         {
             g_host = host;
             g_port = port;
-            com = new ServiceWrapper<ServiceReference.IAppServerWcf>(host, port).Channel;
+            channel = new ServiceWrapper<ServiceReference.IAppServerWcf>(host, port).Channel;
         }
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
@@ -71,7 +71,7 @@ namespace AppServerGateway
 
             try
             {
-                object result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                object result = channel.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 // A null result is sent to COM callers as DBNull.
                 if (result == null)
                     return DBNull.Value;
@@ -122,7 +122,7 @@ namespace AppServerGateway
 
             try
             {
-                object buscar = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref get_param, ref OwnerData);
+                object buscar = channel.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref get_param, ref OwnerData);
                 // The array returned by the server in get_param is not copied back; the caller's
                 // Params is always left as "".
                 Params = "";
@@ -138,7 +138,7 @@ namespace AppServerGateway
                 InicializaServer();
                 // The retry reuses the same get_param and OwnerData, which the failed call may
                 // already have changed.
-                object buscar = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref get_param, ref OwnerData);
+                object buscar = channel.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref get_param, ref OwnerData);
                 Params = "";
                 return buscar;
 
@@ -146,7 +146,7 @@ namespace AppServerGateway
             catch (TimeoutException)
             {
                 InicializaServer();
-                object buscar = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref get_param, ref OwnerData);
+                object buscar = channel.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref get_param, ref OwnerData);
                 Params = "";
                 return buscar;
 
@@ -173,7 +173,7 @@ namespace AppServerGateway
 
             try
             {
-                return com.AS_DataRequest(ProviderName, get_data);
+                return channel.AS_DataRequest(ProviderName, get_data);
             }
             catch (FaultException ex)
             {
@@ -184,7 +184,7 @@ namespace AppServerGateway
                 // Only a communication failure is retried here; a timeout is reported with the
                 // inactivity message.
                 InicializaServer();
-                return com.AS_DataRequest(ProviderName, get_data);
+                return channel.AS_DataRequest(ProviderName, get_data);
             }
             catch (TimeoutException ex)
             {
@@ -203,7 +203,7 @@ namespace AppServerGateway
 
             try
             {
-                return com.AS_GetProviderNames();
+                return channel.AS_GetProviderNames();
 
             }
             catch (FaultException ex)
@@ -214,7 +214,7 @@ namespace AppServerGateway
             catch (CommunicationException)
             {
                 InicializaServer();
-                return com.AS_GetProviderNames();
+                return channel.AS_GetProviderNames();
 
             }
             catch (TimeoutException ex)
@@ -232,7 +232,7 @@ namespace AppServerGateway
         {
             try
             {
-                return com.AS_GetParams(ProviderName, ref OwnerData);
+                return channel.AS_GetParams(ProviderName, ref OwnerData);
             }
 
             catch (FaultException ex)
@@ -242,7 +242,7 @@ namespace AppServerGateway
             catch (CommunicationException)
             {
                 InicializaServer();
-                return com.AS_GetParams(ProviderName, ref OwnerData);
+                return channel.AS_GetParams(ProviderName, ref OwnerData);
 
             }
             catch (TimeoutException ex)
@@ -260,7 +260,7 @@ namespace AppServerGateway
         {
             try
             {
-                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+                return channel.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (FaultException ex)
             {
@@ -269,7 +269,7 @@ namespace AppServerGateway
             catch (CommunicationException)
             {
                 InicializaServer();
-                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+                return channel.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
 
             }
             catch (TimeoutException ex)
@@ -291,7 +291,7 @@ namespace AppServerGateway
         {
             try
             {
-                com.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData);
+                channel.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData);
             }
             catch (FaultException ex)
             {
@@ -330,7 +330,7 @@ namespace AppServerGateway
                 // the cast message.
                 object[] p_data_inObj = (object[])p_data_in;
                 object[] p_data_outObj;
-                int get_login = com.ProgramLogin(p_data_inObj, out p_data_outObj, out p_txtError);
+                int get_login = channel.ProgramLogin(p_data_inObj, out p_data_outObj, out p_txtError);
                 p_data_out = p_data_outObj;
                 return get_login;
             }
@@ -372,7 +372,7 @@ namespace AppServerGateway
             try
             {
                 object[] pDataOUTTemp;
-                int resultado = com.Generic(dataIN, out pDataOUTTemp);
+                int resultado = channel.Generic(dataIN, out pDataOUTTemp);
                 pDataOUT = pDataOUTTemp;
                 return resultado;
             }
@@ -401,7 +401,7 @@ namespace AppServerGateway
         {
             try
             {
-                return com.BuscarFechaServidor();
+                return channel.BuscarFechaServidor();
             }
             catch (FaultException faultException)
             {
@@ -427,7 +427,7 @@ namespace AppServerGateway
         {
             try
             {
-                com.ActualizarSalidas(pStCodProg);
+                channel.ActualizarSalidas(pStCodProg);
             }
             catch (FaultException faultException)
             {
@@ -453,7 +453,7 @@ namespace AppServerGateway
             {
                 object[] p_data_inObj = (object[])pArrPrograma;
                 object[] p_data_outObj;
-                com.BuscarPathProgramaArreglo(p_data_inObj, pStParams, pStTipUsua, pStCodUsua, out p_data_outObj);
+                channel.BuscarPathProgramaArreglo(p_data_inObj, pStParams, pStTipUsua, pStCodUsua, out p_data_outObj);
                 pDataOUT = p_data_outObj;
             }
             catch (FaultException faultException)
@@ -479,7 +479,7 @@ namespace AppServerGateway
             try
             {
                 object[] p_data_inObj = (object[])pDataIN;
-                return com.GenerarRMT(p_data_inObj);
+                return channel.GenerarRMT(p_data_inObj);
 
             }
             catch (FaultException faultException)
@@ -505,7 +505,7 @@ namespace AppServerGateway
             try
             {
                 object[] p_data_inObj = (object[])pDataIN;
-                com.AsignaEmpresa(p_data_inObj);
+                channel.AsignaEmpresa(p_data_inObj);
             }
             catch (FaultException faultException)
             {
@@ -534,7 +534,7 @@ namespace AppServerGateway
 
                 object[] p_data_inObj = (object[])pDataIN;
                 object[] p_data_outObj;
-                int get_valid = com.EjecutarSQL(p_data_inObj, out p_data_outObj, out pStError);
+                int get_valid = channel.EjecutarSQL(p_data_inObj, out p_data_outObj, out pStError);
                 pDataOUT = p_data_outObj;
                 return get_valid;
             }
@@ -565,15 +565,15 @@ namespace AppServerGateway
         /// </summary>
         public void Dispose()
         {
-            if (com != null)
+            if (channel != null)
             {
-                if (((IClientChannel)com).State == CommunicationState.Faulted)
+                if (((IClientChannel)channel).State == CommunicationState.Faulted)
                 {
-                    ((IClientChannel)com).Abort();
+                    ((IClientChannel)channel).Abort();
                 }
                 else
                 {
-                    ((IClientChannel)com).Close();
+                    ((IClientChannel)channel).Close();
                 }
             }
         }
