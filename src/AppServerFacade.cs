@@ -110,7 +110,7 @@ namespace AppServerGateway
             if (Params is DBNull)
                 Params = "";
             object[] get_param;
-            if (Params is object[] && (!(Params is DBNull)))
+            if (Params is object[])
             {
                 get_param = (object[])Params;
             }
